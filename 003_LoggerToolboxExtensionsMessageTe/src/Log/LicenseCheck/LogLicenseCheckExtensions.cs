@@ -2,6 +2,7 @@ using ModuleCallerToolbox.Entities.Models;
 using Microsoft.Extensions.Logging;
 
 namespace LoggerToolbox.Extensions.MessageTemplates.Log.LicenseCheck;
+using Exception = System.Exception;
 
 /// <summary>
 ///     This class contains the extension method to log license checks

@@ -2,6 +2,7 @@ using System.Net;
 using Microsoft.Extensions.Logging;
 
 namespace LoggerToolbox.Extensions.MessageTemplates.Log.ServiceInteraction;
+using Exception = System.Exception;
 
 /// <summary>
 ///     This class contains the extension method to log service request messages

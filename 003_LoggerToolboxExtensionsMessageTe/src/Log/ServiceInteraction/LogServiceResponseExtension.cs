@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging;
 using Serilog.Core;
 
 namespace LoggerToolbox.Extensions.MessageTemplates.Log.ServiceInteraction;
+using Exception = System.Exception;
 
 /// <summary>
 ///     This class contains the extension method to log service response messages
