@@ -6,7 +6,7 @@ using System;
 using System.IO;
 using Microsoft.Extensions.Logging;
 
-namespace FensaRex.Client.Launcher.Services
+namespace FensaRex.Client.Launcher.Services.ClientBridge
 {
     public class ClientBridgeService
     {
