@@ -29,8 +29,8 @@ public class ModuleConfigService
     private const string _clientVersionsToKeepInstalledKey = "LocalInstallationsToKeep";
     private const string _secondsToWaitForClientToStartKey = "SecondsToWaitForClientToStart";
     private const string _certificateHashKey = "CertificateHash";
-    private const string _newestLauncherVersion = "NewestLauncherVersion";
-    private const string _launcherDownloadpage = "LauncherDownloadPage";
+    private const string _newestLauncherVersionKey = "NewestLauncherVersion";
+    private const string _launcherDownloadPageKey = "LauncherDownloadPage";
 
     /// <summary>
     /// Set by the first GetConfig call, including an empty dictionary after a failed load, so later
@@ -55,7 +55,7 @@ public class ModuleConfigService
     {
         var config = await GetConfig();
 
-        var configLauncherDownloadPage = _configReader.GetString(config, _launcherDownloadpage);
+        var configLauncherDownloadPage = _configReader.GetString(config, _launcherDownloadPageKey);
 
         // Empty or whitespace counts as missing here, not only null.
         if (string.IsNullOrWhiteSpace(configLauncherDownloadPage))
@@ -87,7 +87,7 @@ public class ModuleConfigService
 
         var configNewestLauncherVersion = _configReader.GetString(
             config,
-            _newestLauncherVersion
+            _newestLauncherVersionKey
         );
 
         // Only null counts as missing here. An empty string goes on to TryParse, fails there and
