@@ -20,16 +20,16 @@ public static class LogServiceRequestExtension
     /// delegates share one template and differ only in severity, so the level is chosen by which
     /// delegate is called.
     /// </summary>
-    private static readonly Action<ILogger, string, string, string, HttpStatusCode, Exception?> StringStringStatusCodeDebug
+    private static readonly Action<ILogger, string, string, string, HttpStatusCode, Exception?> PathOriginStatusCodeDebug
         = LoggerMessage.Define<string, string, string, HttpStatusCode>(LogLevel.Debug, 0, PathOriginStatusCodeMessage);
 
     private static readonly
-        Action<ILogger, string, string, string, HttpStatusCode, Exception?> StringStringStatusCodeInformation
+        Action<ILogger, string, string, string, HttpStatusCode, Exception?> PathOriginStatusCodeInformation
             = LoggerMessage.Define<string, string, string, HttpStatusCode>(LogLevel.Information, 0,
                 PathOriginStatusCodeMessage);
 
     private static readonly
-        Action<ILogger, string, string, string, HttpStatusCode, Exception?> StringStringStatusCodeWarning
+        Action<ILogger, string, string, string, HttpStatusCode, Exception?> PathOriginStatusCodeWarning
             = LoggerMessage.Define<string, string, string, HttpStatusCode>(LogLevel.Warning, 0,
                 PathOriginStatusCodeMessage);
 
@@ -39,17 +39,17 @@ public static class LogServiceRequestExtension
     /// </summary>
     private static readonly
         Action<ILogger, string, string, string, HttpStatusCode, double, Exception?>
-        StringStringStatusCodeTimeSpanDebug
+        PathOriginStatusCodeRequestTimeDebug
             = LoggerMessage.Define<string, string, string, HttpStatusCode, double>(LogLevel.Debug, 0,
                 PathOriginStatusCodeRequestTimeMessage);
 
     private static readonly
-        Action<ILogger, string, string, string, HttpStatusCode, double, Exception?> StringStringStatusCodeTimeSpanInformation
+        Action<ILogger, string, string, string, HttpStatusCode, double, Exception?> PathOriginStatusCodeRequestTimeInformation
             = LoggerMessage.Define<string, string, string, HttpStatusCode, double>(LogLevel.Information, 0,
                 PathOriginStatusCodeRequestTimeMessage);
 
     private static readonly
-        Action<ILogger, string, string, string, HttpStatusCode, double, Exception?> StringStringStatusCodeTimeSpanWarning
+        Action<ILogger, string, string, string, HttpStatusCode, double, Exception?> PathOriginStatusCodeRequestTimeWarning
             = LoggerMessage.Define<string, string, string, HttpStatusCode, double>(LogLevel.Warning, 0,
                 PathOriginStatusCodeRequestTimeMessage);
 
@@ -76,19 +76,19 @@ public static class LogServiceRequestExtension
         // only matters if the ranges are changed.
         if (responseStatusCode.CheckIfClientError())
         {
-            StringStringStatusCodeInformation(logger, query, requestPath, originIp, responseStatusCode, null);
+            PathOriginStatusCodeInformation(logger, query, requestPath, originIp, responseStatusCode, null);
             return;
         }
 
         if (responseStatusCode.CheckIfServerError())
         {
-            StringStringStatusCodeWarning(logger, query, requestPath, originIp, responseStatusCode, null);
+            PathOriginStatusCodeWarning(logger, query, requestPath, originIp, responseStatusCode, null);
             return;
         }
 
         // Everything outside 400–599 lands here, including 1xx, 2xx, 3xx and undefined values cast
         // to HttpStatusCode, such as 600 or a negative number.
-        StringStringStatusCodeDebug(logger, query, requestPath, originIp, responseStatusCode, null);
+        PathOriginStatusCodeDebug(logger, query, requestPath, originIp, responseStatusCode, null);
     }
 
     /// <summary>
@@ -116,7 +116,7 @@ public static class LogServiceRequestExtension
     {
         if (responseStatusCode.CheckIfClientError())
         {
-            StringStringStatusCodeTimeSpanInformation(logger, query, requestPath, originIp, responseStatusCode,
+            PathOriginStatusCodeRequestTimeInformation(logger, query, requestPath, originIp, responseStatusCode,
                 requestTimeUsage.TotalMilliseconds,
                 null);
             return;
@@ -124,13 +124,13 @@ public static class LogServiceRequestExtension
 
         if (responseStatusCode.CheckIfServerError())
         {
-            StringStringStatusCodeTimeSpanWarning(logger, query, requestPath, originIp, responseStatusCode,
+            PathOriginStatusCodeRequestTimeWarning(logger, query, requestPath, originIp, responseStatusCode,
                 requestTimeUsage.TotalMilliseconds,
                 null);
             return;
         }
 
-        StringStringStatusCodeTimeSpanDebug(logger, query, requestPath, originIp, responseStatusCode,
+        PathOriginStatusCodeRequestTimeDebug(logger, query, requestPath, originIp, responseStatusCode,
             requestTimeUsage.TotalMilliseconds, null);
     }
 
